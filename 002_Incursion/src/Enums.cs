@@ -63,7 +63,8 @@ namespace Incursion
             BARBWIRE = 98,//Object is a coil of barb wire
             WATER = 108, // Object is a body of water
             LAND_MINE = 116, // Object is a land mine
-            HOUSE = 96 // Object is a house
+            HOUSE = 96, // Object is a house
+            ENEMY_COP = 7 // Object is a guard
         };
 
         public enum Weather
@@ -127,6 +128,50 @@ namespace Incursion
         /// <summary>
         /// The order must match the map order within each difficulty band in the level list.
         /// </summary>
+        public enum DrawOrder
+        {
+            WORLD,
+            REFUGEE_MANAGER,
+            PATROL_MANAGER,
+            FOG,
+            HUD,
+            MENU = HUD + 2, // HUD + 1 is the money
+            CURSOR
+        }
+
+        public enum UpdateOrder
+        {
+            LOGIC
+        }
+
+        /// <summary>
+        /// A Level's mapID: 0 Mexico, 1 Korea, 2 Israel.
+        /// </summary>
+        public enum MapID
+        {
+            KADOKURA = 1,
+            P4 = 2
+        }
+
+        /// <summary>
+        /// Guard rows of the people sheet.
+        /// </summary>
+        public enum WorldFogTextures
+        {
+            VANILLA_HEIGHT = 150,
+            KADOKURA_HEIGHT = 174,
+            P4_HEIGHT = 198
+        }
+
+        /// <summary>
+        /// Terrain values of the map layer.
+        /// </summary>
+        public enum BuildingType
+        {
+            RESTRICTED = 5,
+            COPHOUSE = 6
+        }
+
         public enum LevelName
         {
             Mexico,

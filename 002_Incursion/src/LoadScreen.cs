@@ -140,7 +140,7 @@ namespace Incursion {
                 // A slot whose name contains "Empty" holds no save, so selecting it only plays a
                 // beep.
                 if (menuItems[selectedMenuItem].Contains("Empty")) {
-                    soundManager.Play("beep-04");
+                    sound.Play("beep-04");
                 } else {
                     GameState state = fileManager.LoadGameState(selectedMenuItem);
 

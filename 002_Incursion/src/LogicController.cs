@@ -69,7 +69,7 @@ namespace Incursion
 
 		private void CheckForXboxCheats()
 		{
-			if(input.ControllerTriggerJustPulled(0,InputHandler.ControllerTrigger.LEFT)||input.KeyJustPressed(Keys.Q))
+			if(input.ControllerTriggerJustPulled(0,InputHandler.ControllerTrigger.LeftTrigger)||input.KeyJustPressed(Keys.Q))
 				hud.NumCrossed.number++;
 		}
 
@@ -179,7 +179,7 @@ namespace Incursion
 
 					// This is a separate if, so the trigger can fire together with a direction in
 					// one frame.
-					if (input.ControllerTriggerJustPulled(StaticGlobals.controllerIndex, InputHandler.ControllerTrigger.RIGHT))
+					if (input.ControllerTriggerJustPulled(StaticGlobals.controllerIndex, InputHandler.ControllerTrigger.RightTrigger))
 					{
 						person.SpecialActionTriggered = true;
 					}

@@ -109,7 +109,7 @@ namespace Incursion
          else if (currentlySelected == "Save Game")
          {
             levelManager.Deactivate();
-            menuSystem.AddScreen(new CampaignScreen());
+            menuSystem.AddScreen(new SaveScreen());
          }
       }
       #endregion

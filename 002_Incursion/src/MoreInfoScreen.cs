@@ -132,14 +132,14 @@ namespace Incursion
 
       protected bool PlayRequested()
       {
-         return ( input.ControllerButtonJustPressed( StaticGlobals.controllerIndex, InputHandler.ControllerButtons.AButton ) ) ||
+         return ( input.ControllerButtonJustPressed( StaticGlobals.controllerIndex, InputHandler.ControllerButtons.A ) ) ||
                 ( input.KeyJustPressed( Keys.Space ) ) ||
                 ( input.KeyJustPressed( Keys.Enter ) );
       }
 
       protected bool BackRequested()
       {
-         return ( input.ControllerButtonJustPressed( StaticGlobals.controllerIndex, InputHandler.ControllerButtons.BButton ) ) ||
+         return ( input.ControllerButtonJustPressed( StaticGlobals.controllerIndex, InputHandler.ControllerButtons.B ) ) ||
                 ( input.KeyJustPressed( Keys.Escape ) );
       }
 

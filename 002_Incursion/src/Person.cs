@@ -211,7 +211,7 @@ namespace Incursion
             music = Game1.game.Services.GetService(typeof(ISound)) as ISound;
             logic = Game1.game.Services.GetService(typeof(ILogicController)) as ILogicController;
             directions = new Vector3[7];
-            directions[(int) Enums.Direction.STAY]  = Vector3.Zero;
+            directions[(int) Enums.Direction.NONE]  = Vector3.Zero;
             directions[(int) Enums.Direction.NORTH] = -Vector3.UnitY;
             directions[(int) Enums.Direction.EAST]  =  Vector3.UnitX;
             directions[(int) Enums.Direction.SOUTH] =  Vector3.UnitY;
@@ -314,7 +314,7 @@ namespace Incursion
         {
             Enums.Direction dir = search.Move();
             
-            if(dir == Enums.Direction.STAY) 
+            if(dir == Enums.Direction.NONE) 
             {
                 // A STAY from the search means there is no further step, so path following stops.
                 inDStar = false;
@@ -331,7 +331,7 @@ namespace Incursion
         {
             if(world.Debug) Console.WriteLine("Beginning Move " + direction);
             
-            if(direction != Enums.Direction.STAY)
+            if(direction != Enums.Direction.NONE)
             {
                 UpdateStandingAnimation();
 
@@ -450,10 +450,10 @@ namespace Incursion
                    world.GetUndergroundAgentMapSquare(targetSquare) != (int) Enums.Items.PERSON &&
                    world.GetMapSquare(targetSquare) != (int) Enums.BuildingType.RESTRICTED &&
                    world.GetMapSquare(targetSquare) != (int) Enums.BuildingType.COPHOUSE &&
-                   ((!underground && world.GetTunnelMapSquare(targetSquare) == (int) Tunnels.VALID) || // entering a tunnel from above
+                   ((!underground && world.GetTunnelMapSquare(targetSquare) == (int) Enums.TunnelParts.ENTRANCE) || // entering a tunnel from above
                     (!underground && type == Enums.RefugeeType.Digger && specialActionTriggered && b.Score.number >= 50) || // starting to dig
                     (underground && type == Enums.RefugeeType.Digger && b.Score.number >= 50) || // digging on
-                    (underground && world.GetTunnelMapSquare(targetSquare) != (int) Tunnels.ABSENT)); // following a tunnel
+                    (underground && world.GetTunnelMapSquare(targetSquare) != (int) Enums.TunnelParts.NONE)); // following a tunnel
         	}
         	
         	// else check outside legality
@@ -462,7 +462,7 @@ namespace Incursion
                    world.GetAgentMapSquare(targetSquare) != (int) Enums.Items.PERSON &&
                    (!underground ||
                     (type == Enums.RefugeeType.Digger && specialActionTriggered && b.Score.number >= 50) ||
-                    world.GetTunnelMapSquare(targetSquare) == (int) Tunnels.VALID);
+                    world.GetTunnelMapSquare(targetSquare) == (int) Enums.TunnelParts.ENTRANCE);
         }
 
         /// <summary>

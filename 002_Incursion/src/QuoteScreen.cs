@@ -134,7 +134,7 @@ namespace Incursion {
 
         public override void Draw(GameTime gameTime)
         {
-                spriteBatch.Begin(SpriteBlendMode.AlphaBlend);
+                spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
 
                 spriteBatch.DrawString(spriteFont, quote, quotePosition, new Color(new Vector3(quoteFade, quoteFade, quoteFade)), 0, Vector2.Zero, quoteScale, SpriteEffects.None, 0);
             

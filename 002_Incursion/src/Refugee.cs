@@ -218,7 +218,7 @@ namespace Incursion
             personState = Enums.State.Defusing;
             // The defusing state and the sound are set even when the target square holds no mine;
             // only the map change depends on the mine.
-            if ( world.GetObjectMapSquare( TargetGridSquare ) == ( int ) Enums.Items.MINE )
+            if ( world.GetObjectMapSquare( TargetGridSquare ) == ( int ) Enums.Items.LAND_MINE )
             {
                 world.SetObjectMapSquare( TargetGridSquare , Enums.Items.NONE );
                 // The collision map is cleared along with the object map so the square becomes
@@ -238,7 +238,7 @@ namespace Incursion
                 music.Play( "chainsaw" );
             }
             // Both fence kinds are cut; any other object on the target square is left in place.
-            if ( world.GetObjectMapSquare( TargetGridSquare ) == ( int ) Enums.Items.FENCE || world.GetObjectMapSquare( TargetGridSquare ) == ( int ) Enums.Items.FENCE_SHORT )
+            if ( world.GetObjectMapSquare( TargetGridSquare ) == ( int ) Enums.Items.FENCE || world.GetObjectMapSquare( TargetGridSquare ) == ( int ) Enums.Items.BARBWIRE )
             {
                 world.SetObjectMapSquare( TargetGridSquare , Enums.Items.NONE );
                 world.SetCollisionMapSquare( TargetGridSquare , Enums.Items.NONE );
@@ -294,7 +294,7 @@ namespace Incursion
         {
             // The batch is opened here rather than by the caller, so base.Draw runs inside this
             // Begin/End pair and must not open its own.
-            myBatch.Begin( SpriteBlendMode.AlphaBlend );
+            myBatch.Begin( SpriteSortMode.Deferred, BlendState.NonPremultiplied );
 
             if ( path != null )
             {

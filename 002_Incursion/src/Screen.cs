@@ -347,13 +347,13 @@ namespace Incursion
         /// </summary>
         protected bool WasNextMenuItemSelected()
         {
-            return ((input.KeyJustPressed(Keys.Down) || input.ControllerButtonJustPressed(StaticGlobals.controllerIndex, InputHandler.ControllerButtons.LeftStickDown)) ||
+            return ((input.KeyJustPressed(Keys.Down) || input.ControllerButtonJustPressed(StaticGlobals.controllerIndex, InputHandler.ControllerButtons.Down)) ||
                 (!downLastFrame && downThisFrame));
         }
 
         protected bool WasPreviousMenuItemSelected()
         {
-            return ((input.KeyJustPressed(Keys.Up) || input.ControllerButtonJustPressed(StaticGlobals.controllerIndex, InputHandler.ControllerButtons.LeftStickUp)) ||
+            return ((input.KeyJustPressed(Keys.Up) || input.ControllerButtonJustPressed(StaticGlobals.controllerIndex, InputHandler.ControllerButtons.Up)) ||
                 (!upLastFrame && upThisFrame));
         }
 

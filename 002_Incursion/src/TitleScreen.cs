@@ -241,7 +241,7 @@ namespace Incursion
         private void LoadNextMenuScreen()
         {
             //Remove this screen from the manager and add the next one
-            a.Stop(StaticGlobals.CurrentSong.currentSong);
+            sound.Stop(StaticGlobals.CurrentSong.currentSong);
             // Removal and addition are queued by the menu system and applied after the current
             // screen loop ends.
             menuSystem.RemoveScreen(this);

@@ -58,7 +58,7 @@ namespace Incursion
             menuLineGap = 30;
 
             menuItems.Clear();
-            if (StaticGlobals.GameType.type == Enums.GameType.Custom)
+            if (StaticGlobals.GameType.type == Enums.GameType.QuickPlay)
             {
                 menuItems.Add("Return to Menu");
             }
@@ -90,7 +90,7 @@ namespace Incursion
             // deactivated.
             levelManager.UnPause();
             menuSystem.RemoveAllScreens();
-            if (StaticGlobals.GameType.type == Enums.GameType.Custom)
+            if (StaticGlobals.GameType.type == Enums.GameType.QuickPlay)
             {
                 levelManager.Deactivate();
                 menuSystem.AddScreen(new GameSelectionScreen());
