@@ -343,6 +343,7 @@ namespace Incursion
       private void DisplayTotalVictory()
       {
          Deactivate();
+         menu.Activate();
          menu.RemoveAllScreens();
          menu.AddScreen(new CreditsScreen());
       }

@@ -157,6 +157,11 @@ namespace GameLibrary.Diagnostic
                 }
             }
 
+            if (displayInTitleOrConsole)
+            {
+                this.Game.Window.Title = string.Format("FPS: {0:0.0} UPS: {1:0.0}", fps, ups);
+            }
+
             base.Draw(gameTime);
         }
 
@@ -185,11 +190,13 @@ namespace GameLibrary.Diagnostic
         public void EnableDisplayInTitleOrConsole()
         {
             displayInTitleOrConsole = true;
+            oldTitle = this.Game.Window.Title;
         }
 
         public void DisableDisplayInTitleOrConsole()
         {
             displayInTitleOrConsole = false;
+            this.Game.Window.Title = oldTitle;
         }
     }
 }
