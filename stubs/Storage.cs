@@ -22,7 +22,7 @@ namespace Microsoft.Xna.Framework.Storage
 
         public StorageContainer(string name)
         {
-            Path = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), name);
+            Path = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), name);
             Directory.CreateDirectory(Path);
         }
 

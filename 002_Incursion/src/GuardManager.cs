@@ -299,8 +299,8 @@ namespace Incursion
         /// </summary>
         public void Reset()
         {
-            // numCrossed is not reset here, so after a replay no crossing guards appear until the
-            // HUD count passes its old value.
+            // The HUD's crossed count starts again at 0, so the count of guards sent for it does too.
+            numCrossed = 0;
             activeGuards.Clear();
             SetInitialGuardCount();
         }

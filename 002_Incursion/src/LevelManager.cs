@@ -326,10 +326,11 @@ namespace Incursion
 
          currentLevelIndex++;
 
-         // This is reached only when the index goes one past the last level. The index is left
-         // there, so a later use of CurrentLevel would fall outside the list.
+         // This is reached only when the index goes one past the last level. The index goes back
+         // to the last level, since the HUD still reads CurrentLevel in this frame.
          if (currentLevelIndex == levelList.Count)
          {
+            currentLevelIndex--;
             // Game is over, display the final screen
             DisplayTotalVictory();
             campaignOver = true;
