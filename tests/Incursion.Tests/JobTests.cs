@@ -259,7 +259,7 @@ namespace Incursion.Tests
             Assert.Equal(4, Items(save).Count);
             g.Press(Buttons.DPadDown, Buttons.DPadDown, Buttons.A);
             Assert.True(g.Level.Enabled);
-            string slot = File.ReadAllText(Path.Combine(g.SaveFolder, "Incursion", "saveFile2.xml"));
+            string slot = File.ReadAllText(Path.Combine(GameFixture.SaveFolder, "Incursion", "saveFile2.xml"));
             Assert.Contains("<mapName>Mexico</mapName>", slot);
             Assert.Contains("<expertiseLevel>Easy</expertiseLevel>", slot);
         }
@@ -275,7 +275,7 @@ namespace Incursion.Tests
                 files.MakeSavesIfNotPresent();
                 g.Level.CurrentLevelIndex = 4;
                 files.SaveGameState(1);
-                File.Delete(Path.Combine(g.SaveFolder, "Incursion", "saveFile0.xml"));
+                File.Delete(Path.Combine(GameFixture.SaveFolder, "Incursion", "saveFile0.xml"));
             });
             g.Press(Buttons.DPadDown, Buttons.DPadDown, Buttons.A);
             var load = g.Top<LoadScreen>();
