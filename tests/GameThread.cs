@@ -98,7 +98,7 @@ namespace Tests
             foreach (Keys key in keys)
             {
                 Hold(key, 1);
-                Frames(2);
+                Frames(1);
             }
         }
 
@@ -107,6 +107,7 @@ namespace Tests
             KeyDown(key);
             Frames(frames);
             KeyUp(key);
+            Frames(1);
         }
 
         public void KeyDown(Keys key) { Run(() => HeldKeys.Add(key)); }
