@@ -158,8 +158,11 @@ namespace Incursion.Tests
         }
 
         [Fact]
-        public void A_refugee_past_the_border_line_crosses_pays_and_sends_out_a_guard()
+        public void A_refugee_past_the_border_line_crosses_pays_and_sends_out_a_guard_in_every_level()
         {
+            Level();
+            g.Run(() => g.Hud.NumCrossed.number = 2);
+            g.Frames(3);
             Level();
             int guards = g.Guards.ActiveGuards.Count;
             Refugee refugee = Spawn(12, 3, Enums.RefugeeType.Digger);
