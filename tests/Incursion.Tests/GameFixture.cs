@@ -95,6 +95,19 @@ namespace Incursion.Tests
             Run(() => Guide.IsTrialMode = true);
         }
 
+        /// <summary>Saves the level of that index into a slot, as the save screen does.</summary>
+        public void SaveLevel(int levelIndex, int slot)
+        {
+            var files = Service<IFileManager>();
+            Run(() =>
+            {
+                files.GetStorageDevice();
+                files.MakeSavesIfNotPresent();
+                Level.CurrentLevelIndex = levelIndex;
+                files.SaveGameState(slot);
+            });
+        }
+
         object Platform
         {
             get { return typeof(Game).GetField("Platform", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Game); }

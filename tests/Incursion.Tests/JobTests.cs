@@ -268,15 +268,8 @@ namespace Incursion.Tests
         public void Job11_Load_lists_the_slots_and_starts_the_saved_level()
         {
             g.MainMenu(false);
-            var files = g.Service<IFileManager>();
-            g.Run(() =>
-            {
-                files.GetStorageDevice();
-                files.MakeSavesIfNotPresent();
-                g.Level.CurrentLevelIndex = 4;
-                files.SaveGameState(1);
-                File.Delete(Path.Combine(GameFixture.SaveFolder, "Incursion", "saveFile0.xml"));
-            });
+            g.SaveLevel(4, 1);
+            File.Delete(Path.Combine(GameFixture.SaveFolder, "Incursion", "saveFile0.xml"));
             g.Press(Buttons.DPadDown, Buttons.DPadDown, Buttons.A);
             var load = g.Top<LoadScreen>();
             Assert.Equal(4, Items(load).Count);

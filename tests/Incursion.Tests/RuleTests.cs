@@ -286,14 +286,7 @@ namespace Incursion.Tests
         public void Credits_follow_the_ninth_campaign_level_started_from_a_load()
         {
             g.MainMenu(false);
-            var files = g.Service<IFileManager>();
-            g.Run(() =>
-            {
-                files.GetStorageDevice();
-                files.MakeSavesIfNotPresent();
-                g.Level.CurrentLevelIndex = 8;
-                files.SaveGameState(3);
-            });
+            g.SaveLevel(8, 3);
             g.Press(Buttons.DPadDown, Buttons.DPadDown, Buttons.A);
             g.Press(Buttons.DPadUp, Buttons.A);
             Assert.Equal(8, g.Level.CurrentLevelIndex);
