@@ -91,7 +91,6 @@ namespace Incursion.Tests
             Press(Buttons.A);
             Press(Buttons.A);
             Fade();
-            Fade();
             Run(() => Guide.IsTrialMode = true);
         }
 

@@ -173,7 +173,7 @@ namespace Incursion.Tests
 
             var money = g.Game.Components.OfType<MoneyManager>().Single();
             int score = g.Hud.Score.number;
-            Text payment = money.Messages.Single();
+            Text payment = money.Messages.Concat(money.ActiveMessages).Single();
             Assert.Equal(75, payment.number);
             g.Run(() => payment.textPosition = new Vector2(940, 495));
             g.Frames(60);
