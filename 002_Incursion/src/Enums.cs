@@ -125,9 +125,6 @@ namespace Incursion
             DOWN
         }
 
-        /// <summary>
-        /// The order must match the map order within each difficulty band in the level list.
-        /// </summary>
         public enum DrawOrder
         {
             WORLD,
@@ -172,6 +169,9 @@ namespace Incursion
             COPHOUSE = 6
         }
 
+        /// <summary>
+        /// The order must match the map order within each difficulty band in the level list.
+        /// </summary>
         public enum LevelName
         {
             Mexico,

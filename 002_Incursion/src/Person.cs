@@ -316,7 +316,7 @@ namespace Incursion
             
             if(dir == Enums.Direction.NONE) 
             {
-                // A STAY from the search means there is no further step, so path following stops.
+                // A NONE from the search means there is no further step, so path following stops.
                 inDStar = false;
                 movementMade = false;
                 return;
