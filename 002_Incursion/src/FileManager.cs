@@ -96,9 +96,8 @@ namespace Incursion
                         }
                         finally
                         {
-                            // If File.Open throws, outFile is still null here and Close raises a
-                            // new exception that replaces the original one.
-                            outFile.Close();
+                            if (outFile != null)
+                                outFile.Close();
                         }
                     }
                 }
@@ -336,7 +335,7 @@ namespace Incursion
         {
 
             // check to see if it can see the storage device
-            if (Game1.StorageDevice.IsConnected)
+            if (IsStorageDeviceReady())
             {
 
                 gameState = new GameState();
@@ -369,7 +368,8 @@ namespace Incursion
                 finally
                 {
 
-                    writeFile.Close();
+                    if (writeFile != null)
+                        writeFile.Close();
                     container.Dispose();
                 }
             }
@@ -388,7 +388,7 @@ namespace Incursion
             GameState loadedState = new GameState();
 
             // check to see that it can see the storage device
-            if (Game1.StorageDevice.IsConnected)
+            if (IsStorageDeviceReady())
             {
 
                 // the name of the file we are looking to open
@@ -404,8 +404,9 @@ namespace Incursion
 
                 try
                 {
-                    // open the file with the given path, creating it if it is missing
-                    fileStream = File.Open(loadFile, FileMode.OpenOrCreate);
+                    // open the file with the given path; a missing one is left for
+                    // MakeSavesIfNotPresent to create
+                    fileStream = File.Open(loadFile, FileMode.Open);
 
                     // create a serializer for the game state
                     XmlSerializer s = new XmlSerializer(typeof(GameState));
@@ -424,7 +425,8 @@ namespace Incursion
                 finally
                 {
                     // close all the files
-                    fileStream.Close();
+                    if (fileStream != null)
+                        fileStream.Close();
                     container.Dispose();
                 }
 

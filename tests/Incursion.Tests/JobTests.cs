@@ -262,6 +262,10 @@ namespace Incursion.Tests
             string slot = File.ReadAllText(Path.Combine(GameFixture.SaveFolder, "Incursion", "saveFile2.xml"));
             Assert.Contains("<mapName>Mexico</mapName>", slot);
             Assert.Contains("<expertiseLevel>Easy</expertiseLevel>", slot);
+
+            var files = g.Service<IFileManager>();
+            g.Run(() => { Game1.StorageDevice = null; files.SaveGameState(2); });
+            Assert.NotNull(Game1.StorageDevice);
         }
 
         [Fact]
@@ -270,6 +274,10 @@ namespace Incursion.Tests
             g.MainMenu(false);
             g.SaveLevel(4, 1);
             File.Delete(Path.Combine(GameFixture.SaveFolder, "Incursion", "saveFile0.xml"));
+            var files = g.Service<IFileManager>();
+            g.Run(() => Assert.ThrowsAny<IOException>(() => files.LoadGameState(0)));
+            g.Run(() => { Game1.StorageDevice = null; files.LoadGameState(1); });
+            Assert.NotNull(Game1.StorageDevice);
             g.Press(Buttons.DPadDown, Buttons.DPadDown, Buttons.A);
             var load = g.Top<LoadScreen>();
             Assert.Equal(4, Items(load).Count);
