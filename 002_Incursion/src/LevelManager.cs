@@ -109,9 +109,8 @@ namespace Incursion
          this.Reset();
          guardManager.LoadGuards();
          refugeeManager.SetRefugeeTexture();
-         // Dividing by three gives the difficulty band, not the map, yet the result is cast to
-         // LevelName.
-         StaticGlobals.CampaignSettings.campaignOrder = (Enums.LevelName)(currentLevelIndex/3);
+         // The index modulo three is the map within its difficulty band.
+         StaticGlobals.CampaignSettings.campaignOrder = (Enums.LevelName)(currentLevelIndex%3);
          hud.Load();
          StopLastTrack();
          if(StaticGlobals.SoundSettings.musicOn == true)
@@ -394,7 +393,7 @@ namespace Incursion
 
          // For example, Hard Israel gives 2*3+2 = 8, the last slot.
          currentLevelIndex = levelOffset * 3 + mapOffset;
-         StaticGlobals.CampaignSettings.campaignOrder = (Enums.LevelName)(currentLevelIndex / 3);
+         StaticGlobals.CampaignSettings.campaignOrder = (Enums.LevelName)(currentLevelIndex % 3);
       }
       #endregion
       #region System

@@ -96,6 +96,7 @@ namespace Incursion.Tests
             Assert.True(g.Level.Enabled);
             Assert.Equal(3, g.Level.CurrentLevelIndex);
             Assert.Equal("Mexico", g.Level.CurrentLevel.mapName);
+            Assert.Equal(Enums.LevelName.Mexico, StaticGlobals.CampaignSettings.campaignOrder);
             Assert.Equal("04 Evolution", StaticGlobals.CurrentSong.currentSong.Name);
             Assert.Equal(1500, g.Hud.Score.number);
         }
@@ -290,6 +291,9 @@ namespace Incursion.Tests
             Assert.True(g.Level.Enabled);
             Assert.Equal(4, g.Level.CurrentLevelIndex);
             Assert.Equal(Enums.GameType.Campaign, StaticGlobals.GameType.type);
+
+            g.Run(() => g.Level.SetGameState(new GameState { mapName = "Korea", expertiseLevel = "Easy" }));
+            Assert.Equal(Enums.LevelName.Korea, StaticGlobals.CampaignSettings.campaignOrder);
         }
 
         [Fact]
