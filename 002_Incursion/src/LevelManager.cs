@@ -409,10 +409,11 @@ namespace Incursion
          moneyManager.Activate();
          logicController.Activate();
          cursor.Activate();
-         // Activation restarts the level's music, so returning from any menu plays the track again
-         // from its start.
+         // Activation restarts the level's music when music is on, so returning from any menu
+         // plays the track again from its start.
          music.Stop(StaticGlobals.CurrentSong.currentSong);
-         SelectLevelSoundTrack();
+         if(StaticGlobals.SoundSettings.musicOn == true)
+            SelectLevelSoundTrack();
       }
 
       public void Deactivate()

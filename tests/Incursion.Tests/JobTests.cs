@@ -174,6 +174,15 @@ namespace Incursion.Tests
             Assert.True(StaticGlobals.CurrentSong.currentSong.IsPlaying);
             g.Hold(Keys.D, 5);
             Assert.NotEqual(camera, g.World.DrawPosition);
+
+            StaticGlobals.SoundSettings.musicOn = false;
+            try
+            {
+                g.Press(Keys.Escape);
+                g.Press(Buttons.A);
+                Assert.True(StaticGlobals.CurrentSong.currentSong.IsStopped);
+            }
+            finally { StaticGlobals.SoundSettings.musicOn = true; }
         }
 
         [Fact]
