@@ -168,16 +168,14 @@ namespace Incursion
 
                     tileNum = world.Map[width, height];
                     sourceRectangle.X = (tileNum % world.TileSetXCount) * world.TileWidth;
-                    // The row uses TileSetYCount as the divisor, so source tiles match the sheet
-                    // only when it is square in tiles.
-                    sourceRectangle.Y = (tileNum / world.TileSetYCount) * world.TileHeight;
+                    sourceRectangle.Y = (tileNum / world.TileSetXCount) * world.TileHeight;
 
                     myBatch.Draw(tileSet, destRectangle, sourceRectangle, Color.White);
 
                     // The transition layer is drawn over the base layer into the same dot.
                     tileNum = world.MapTransition[width, height];
                     sourceRectangle.X = (tileNum % world.TileSetXCount) * world.TileWidth;
-                    sourceRectangle.Y = (tileNum / world.TileSetYCount) * world.TileHeight;
+                    sourceRectangle.Y = (tileNum / world.TileSetXCount) * world.TileHeight;
 
                     myBatch.Draw(tileSet, destRectangle, sourceRectangle, Color.White);
 
@@ -187,7 +185,7 @@ namespace Incursion
                     if (tileNum > 11) // if it's not air...
                     {
                         sourceRectangle.X = (tileNum % world.TileSetXCount) * world.TileWidth;
-                        sourceRectangle.Y = (tileNum / world.TileSetYCount) * world.TileHeight;
+                        sourceRectangle.Y = (tileNum / world.TileSetXCount) * world.TileHeight;
                         // Mine tiles (116) are drawn only when a mine sweeper can see them, so the
                         // radar does not reveal hidden mines.
                         if (tileNum != 116) // and not a mine
@@ -204,7 +202,7 @@ namespace Incursion
             }
 
             sourceRectangle.X = (refugeeVal % world.TileSetXCount) * world.TileWidth;
-            sourceRectangle.Y = (refugeeVal / world.TileSetYCount) * world.TileHeight;
+            sourceRectangle.Y = (refugeeVal / world.TileSetXCount) * world.TileHeight;
 
                 // Refugees are always drawn; guards are drawn only in clear cells or when fog is
                 // off.
@@ -217,7 +215,7 @@ namespace Incursion
                 }
 
                 sourceRectangle.X = (guardVal % world.TileSetXCount) * world.TileWidth;
-                sourceRectangle.Y = (guardVal / world.TileSetYCount) * world.TileHeight;
+                sourceRectangle.Y = (guardVal / world.TileSetXCount) * world.TileHeight;
                 foreach (Guard currentGuard in guardManager.ActiveGuards)
                 {
                     if (fog.isClear(currentGuard.CurrentGridX, currentGuard.CurrentGridY) || !fog.ShowFog)
