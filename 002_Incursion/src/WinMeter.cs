@@ -109,13 +109,13 @@ namespace Incursion
         //Draw health bar on the screen.
         public void Draw(SpriteBatch myBatch)
         {
+            //draw background
+            myBatch.Draw(theBar, position, new Rectangle(0, 0, theBar.Width, theBar.Height / 2), Color.White);
+
             //draw both sides
             myBatch.Draw(refugeeSide, position, new Rectangle(0, 0, myWin * winPartitionSize, theBar.Height / 2), Color.White);
             // Red grows leftward from the right end by myLose chunks.
             myBatch.Draw(guardSide, new Vector2(position.X + theBar.Width - myLose * losePartitionSize, position.Y), new Rectangle(0, 0, myLose * losePartitionSize, theBar.Height / 2), Color.White);
-
-            //draw background
-            myBatch.Draw(theBar, position, new Rectangle(0, 0, theBar.Width, theBar.Height / 2), Color.White);
         }
         #endregion
 

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.GamerServices;
+using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Input;
 using Xunit;
 
@@ -128,6 +129,23 @@ namespace Incursion.Tests
             g.Press(Buttons.B);
             g.Frames(250);
             Assert.Equal(new Point(7, 20), digger.GridSquare);
+
+            // The win meter's green fill is drawn over the bar, not hidden by it.
+            g.Run(() => g.Hud.NumCrossed.number = 3);
+            g.Frames(1);
+            var pixel = new Color[1];
+            var green = new Color[1];
+            g.Run(() =>
+            {
+                var target = new RenderTarget2D(g.Game.GraphicsDevice, 1024, 768);
+                g.Game.GraphicsDevice.SetRenderTarget(target);
+                ((DrawableGameComponent)g.Hud).Draw(new GameTime());
+                g.Game.GraphicsDevice.SetRenderTarget(null);
+                target.GetData(0, new Rectangle(280, 690, 1, 1), pixel, 0, 1);
+                target.Dispose();
+                Game1.content.Load<Texture2D>("Textures/greenMeter").GetData(0, new Rectangle(5, 5, 1, 1), green, 0, 1);
+            });
+            Assert.Equal(green[0], pixel[0]);
         }
 
         [Fact]
