@@ -99,9 +99,10 @@ namespace Incursion
             returnValue = this.ProcessState();
          }
 
-         // A key of 30000 or more means the cheapest route crosses a blocked square, because Cost
-         // gives 30000 for each one. Such a route counts as no path.
-         if (returnValue >= 30000 || returnValue == -1)
+         // A start square that never closed has no route. A cost of 30000 or more means the
+         // cheapest route crosses a blocked square, because Cost gives 30000 for each one. Such a
+         // route counts as no path.
+         if (location.ID != Enums.Tag.CLOSED || location.Hcost >= 30000)
             return false;
 
          return true;

@@ -130,6 +130,15 @@ namespace Incursion.Tests
             g.Frames(250);
             Assert.Equal(new Point(7, 20), digger.GridSquare);
 
+            // Walled in with one free square beside it, the search runs out of squares to open
+            // as it reaches the digger, and the path is still found.
+            g.Run(() =>
+            {
+                foreach (var wall in new[] { new Point(6, 20), new Point(9, 20), new Point(7, 19), new Point(8, 19), new Point(7, 21), new Point(8, 21) })
+                    g.World.SetCollisionMapSquare(wall.X, wall.Y, Enums.Items.FENCE);
+                Assert.True(digger.MoveTo(new Point(8, 20), false));
+            });
+
             // The win meter's green fill is drawn over the bar, not hidden by it.
             g.Run(() => g.Hud.NumCrossed.number = 3);
             g.Frames(1);
