@@ -115,7 +115,7 @@ namespace Incursion
             frameCount++;
             // Keeps the counter bounded. 30000 is a multiple of scrollRate (60), so the wrap does
             // not shift the spawn timing.
-            if (frameCount == 30001)
+            if (frameCount == 30000)
                 frameCount = 0;
 
             // Adds one credit every scrollRate frames, with at most 12 lines on screen. At 60
@@ -128,7 +128,8 @@ namespace Incursion
                 completeCredits.RemoveAt(0);
             } 
 
-            for (int i = 0; i < activeCredits.Count; i++)
+            // Backwards, so a line removed by CheckPosition does not make the loop skip the next.
+            for (int i = activeCredits.Count - 1; i >= 0; i--)
             {
                 // Every active line moves up one pixel per frame, so scrolling speed depends on
                 // frame rate, not elapsed time.
