@@ -305,8 +305,8 @@ namespace Incursion
         }
 
         /// <summary>
-        /// Frees the old square in PickUpMap even when the new one is rejected, so a false return
-        /// leaves the old waypoint in the list but unmarked.
+        /// Frees the old square in PickUpMap only when the new one is taken, so a false return
+        /// leaves the old waypoint in the list and still claimed.
         /// </summary>
         public bool ReplaceWaypoint(Point3D newWaypoint, int lifetime, int locationInList)
         {
@@ -318,13 +318,13 @@ namespace Incursion
             }
 
             Point3D oldWaypoint = wayPoints[locationInList];
-            // PickUpMap marks squares already claimed as waypoints, keeping guards from sharing
-            // one.
-            world.PickUpMap[oldWaypoint.X, oldWaypoint.Y] = 0;
 
             if (WayPointIsFarEnoughAway(newWaypoint) && 
                 world.PickUpMap[newWaypoint.X, newWaypoint.Y] == 0)
             {
+                // PickUpMap marks squares already claimed as waypoints, keeping guards from sharing
+                // one.
+                world.PickUpMap[oldWaypoint.X, oldWaypoint.Y] = 0;
                 wayPoints[locationInList] = newWaypoint;
                 world.PickUpMap[newWaypoint.X, newWaypoint.Y] = 1;
 
