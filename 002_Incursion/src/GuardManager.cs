@@ -303,6 +303,11 @@ namespace Incursion
             numCrossed = 0;
             activeGuards.Clear();
             SetInitialGuardCount();
+
+            if ( world.Debug )
+            {
+                initialGuardCount = 0;
+            }
         }
     }
 }
