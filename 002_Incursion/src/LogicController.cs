@@ -468,11 +468,12 @@ namespace Incursion
 		}
 
 		/// <summary>
-		/// The prices must match RemoveMoney. House 0 falls under the rule for 2 or less and is
-		/// priced 450, while its MineSweeper is charged 200.
+		/// The prices must match RemoveMoney. House 0 gives a MineSweeper, priced 200.
 		/// </summary>
 		private int GetCost(int x, int y)
 		{
+			if (world.HouseMap[x, y] == 0)
+				return 200;
 			if (world.HouseMap[x, y] <= 2)
 				return 450;
 
