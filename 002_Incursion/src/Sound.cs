@@ -35,6 +35,7 @@ namespace Incursion
             // that other components look up.
             Game1.game.Components.Add(this);
             Game1.game.Services.AddService(typeof(ISound), this);
+            Game1.game.Exiting += WindowsGame_Exiting;
             this.Enabled = status;
         }
 
