@@ -1,5 +1,6 @@
 #region Using Statements
 using System;
+using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using Microsoft.Xna.Framework.Audio;
@@ -16,6 +17,7 @@ namespace Incursion
         WaveBank waveBank;
         WaveBank backgroundMusic;
         SoundBank soundBank;
+        Dictionary<string, Cue> lastCues = new Dictionary<string, Cue>();
 
         ILevelManager levelManager;
 
@@ -62,10 +64,11 @@ namespace Incursion
         /// <param name="Name">The name of the sound</param>
         public Cue Play(string Name)
         {            
-            // Each call returns a new cue instance. The caller must keep the returned cue if it
-            // wants to stop that same sound later.
+            // Each call returns a new cue instance. Stop(string) reaches only the one played last
+            // under that name; the caller keeps the returned cue to stop any other.
             Cue ret = soundBank.GetCue(Name);
             ret.Play();
+            lastCues[Name] = ret;
             return ret;
         }
 
@@ -75,10 +78,9 @@ namespace Incursion
         }
         public void Stop(string cue)
         {
-            // GetCue returns a new, unplayed cue, so stopping it does not affect cues already
-            // started with the same name.
-            Cue MusicLevelCue = soundBank.GetCue(cue);
-            MusicLevelCue.Stop(AudioStopOptions.Immediate);
+            Cue MusicLevelCue;
+            if (lastCues.TryGetValue(cue, out MusicLevelCue))
+                MusicLevelCue.Stop(AudioStopOptions.Immediate);
         }
 
         private void WindowsGame_Exiting(object sender, EventArgs e)
