@@ -90,9 +90,9 @@ namespace Incursion
                 {
                     ups = updateCount / timeSinceLastUpdate;
                     updateCount = 0;
-                    // Subtracting the interval rather than zeroing carries the overshoot into the
-                    // next window.
-                    timeSinceLastUpdate -= TESTING_INTERVAL;
+                    // The next window starts at zero, since the overshoot is already in this
+                    // window's divisor.
+                    timeSinceLastUpdate = 0;
                 }
 
             }
@@ -114,7 +114,7 @@ namespace Incursion
                 {
                     fps = frameCount / timeSinceLastDraw;
                     frameCount = 0;
-                    timeSinceLastDraw -= TESTING_INTERVAL;
+                    timeSinceLastDraw = 0;
                 }
             }
 

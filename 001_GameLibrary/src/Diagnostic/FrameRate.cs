@@ -129,10 +129,9 @@ namespace GameLibrary.Diagnostic
                     // about 60.0.
                     this.ups = updateCount / timeSinceLastUpdate;
                     updateCount = 0.0f;
-                    // Subtracts the interval instead of zeroing, so time past the boundary carries
-                    // into the next window. Example: 1.02 s elapsed leaves 0.02 s as the start of
-                    // the next count.
-                    timeSinceLastUpdate -= 1.0f;
+                    // The next window starts at zero, since the time past the boundary is already
+                    // in this window's divisor.
+                    timeSinceLastUpdate = 0.0f;
                 }
             }
 
@@ -153,7 +152,7 @@ namespace GameLibrary.Diagnostic
                     // time stepping, updates and draws can differ when frames are skipped.
                     this.fps = frameCount / timeSinceLastDraw;
                     frameCount = 0.0f;
-                    timeSinceLastDraw -= 1.0f;
+                    timeSinceLastDraw = 0.0f;
                 }
             }
 
