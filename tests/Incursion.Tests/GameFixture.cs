@@ -26,7 +26,11 @@ namespace Incursion.Tests
         {
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", SaveFolder);
             Directory.SetCurrentDirectory(AppContext.BaseDirectory);
-            return new Game1();
+            var game = new Game1();
+            // The tests take an exit back (StayRunning), so the game's Exiting handlers, which
+            // dispose its sound, are dropped.
+            typeof(Game).GetField("Exiting", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(game, null);
+            return game;
         }
 
         public LevelManager Level { get { return (LevelManager)Service<ILevelManager>(); } }
