@@ -146,8 +146,8 @@ namespace Incursion
         /// </summary>
         public enum MapID
         {
-            KADOKURA = 1,
-            P4 = 2
+            KOREA = 1,
+            ISRAEL = 2
         }
 
         /// <summary>
@@ -155,9 +155,9 @@ namespace Incursion
         /// </summary>
         public enum WorldFogTextures
         {
-            VANILLA_HEIGHT = 150,
-            KADOKURA_HEIGHT = 174,
-            P4_HEIGHT = 198
+            MEXICO_HEIGHT = 150,
+            KOREA_HEIGHT = 174,
+            ISRAEL_HEIGHT = 198
         }
 
         /// <summary>

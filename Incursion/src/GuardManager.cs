@@ -135,17 +135,17 @@ namespace Incursion
 
         private void SetGuardTextureOffset()
         {
-            if ( levelManager.CurrentLevel.mapID == ( int ) Enums.MapID.KADOKURA )
+            if ( levelManager.CurrentLevel.mapID == ( int ) Enums.MapID.KOREA )
             {
-                guardTextureY = ( int ) Enums.WorldFogTextures.KADOKURA_HEIGHT;
+                guardTextureY = ( int ) Enums.WorldFogTextures.KOREA_HEIGHT;
             }
-            else if ( levelManager.CurrentLevel.mapID == ( int ) Enums.MapID.P4 )
+            else if ( levelManager.CurrentLevel.mapID == ( int ) Enums.MapID.ISRAEL )
             {
-                guardTextureY = ( int ) Enums.WorldFogTextures.P4_HEIGHT;
+                guardTextureY = ( int ) Enums.WorldFogTextures.ISRAEL_HEIGHT;
             }
             else
             {
-                guardTextureY = ( int ) Enums.WorldFogTextures.VANILLA_HEIGHT;
+                guardTextureY = ( int ) Enums.WorldFogTextures.MEXICO_HEIGHT;
             }
         }
 
