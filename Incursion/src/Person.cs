@@ -26,7 +26,7 @@ namespace Incursion
 		protected ISound music;
 		protected ILogicController logic;
 		protected IInputHandler input;
-		protected IHUD b;
+		protected IHUD headsUpDisplay;
 		
 		public Enums.Direction direction, lastDir;
 		public Enums.State personState;
@@ -184,7 +184,7 @@ namespace Incursion
             // Initialize has to run before the grid conversion below because it fetches the logic
             // service that conversion uses.
             input = Game1.game.Services.GetService(typeof(IInputHandler)) as IInputHandler;
-            b = Game1.game.Services.GetService(typeof(IHUD)) as IHUD;
+            headsUpDisplay = Game1.game.Services.GetService(typeof(IHUD)) as IHUD;
             
             position.X = initialPosition.X;
             position.Y = initialPosition.Y;
@@ -451,8 +451,8 @@ namespace Incursion
                    world.GetMapSquare(targetSquare) != (int) Enums.BuildingType.RESTRICTED &&
                    world.GetMapSquare(targetSquare) != (int) Enums.BuildingType.COPHOUSE &&
                    ((!underground && world.GetTunnelMapSquare(targetSquare) == (int) Enums.TunnelParts.ENTRANCE) || // entering a tunnel from above
-                    (!underground && type == Enums.RefugeeType.Digger && specialActionTriggered && b.Score.number >= 50) || // starting to dig
-                    (underground && type == Enums.RefugeeType.Digger && b.Score.number >= 50) || // digging on
+                    (!underground && type == Enums.RefugeeType.Digger && specialActionTriggered && headsUpDisplay.Score.number >= 50) || // starting to dig
+                    (underground && type == Enums.RefugeeType.Digger && headsUpDisplay.Score.number >= 50) || // digging on
                     (underground && world.GetTunnelMapSquare(targetSquare) != (int) Enums.TunnelParts.NONE)); // following a tunnel
         	}
         	
@@ -461,7 +461,7 @@ namespace Incursion
                    world.GetCollisionMapSquare(targetSquare) < (int) Enums.Items.ENEMY_COP &&
                    world.GetAgentMapSquare(targetSquare) != (int) Enums.Items.PERSON &&
                    (!underground ||
-                    (type == Enums.RefugeeType.Digger && specialActionTriggered && b.Score.number >= 50) ||
+                    (type == Enums.RefugeeType.Digger && specialActionTriggered && headsUpDisplay.Score.number >= 50) ||
                     world.GetTunnelMapSquare(targetSquare) == (int) Enums.TunnelParts.ENTRANCE);
         }
 

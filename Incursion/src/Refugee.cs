@@ -153,7 +153,7 @@ namespace Incursion
             }
 
             // Check if the unit is controlled, is a digger, is below ground, has enough money, and isn't already in the middle of digging
-            if ( !transitioning && manualMoveInitiated && this.Type == Enums.RefugeeType.Digger && underground && b.Score.number >= TUNNELING_COST )
+            if ( !transitioning && manualMoveInitiated && this.Type == Enums.RefugeeType.Digger && underground && headsUpDisplay.Score.number >= TUNNELING_COST )
             {
                 digThisFrame = true;
             }
@@ -169,7 +169,7 @@ namespace Incursion
                 if ( world.GetTunnelMapSquare( GridSquare ) == 0 )
                 {
                     world.ConstructTunnel( GridSquare );
-                    b.Score.number -= TUNNELING_COST;
+                    headsUpDisplay.Score.number -= TUNNELING_COST;
                 }
 
                 // Unset the digging flag
@@ -259,7 +259,7 @@ namespace Incursion
                     // added.
                     if ( world.GetTunnelMapSquare( GridSquare ) != 1 )
                     {
-                        b.Score.number -= TUNNELING_COST;
+                        headsUpDisplay.Score.number -= TUNNELING_COST;
                     }
 
                     world.AddTunnelEntrance( GridSquare );
@@ -276,7 +276,7 @@ namespace Incursion
                 {
                     if ( world.GetTunnelMapSquare( GridSquare ) != 1 )
                     {
-                        b.Score.number -= TUNNELING_COST;
+                        headsUpDisplay.Score.number -= TUNNELING_COST;
                     }
 
                     world.AddTunnelEntrance( GridSquare );
