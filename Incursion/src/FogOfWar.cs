@@ -261,7 +261,7 @@ namespace Incursion
                             if ( foggy != -1 )
                             {
                                 Rectangle sourceRectangle = new Rectangle( foggy * world.TileWidth , 0 , world.TileWidth , world.TileHeight );
-                                Vector2 destinationRectangle = new Vector2( ( float ) ( i * world.TileWidth + xOffset ) , ( float ) ( j * world.TileHeight + yOffset ) );
+                                Vector2 destinationRectangle = new Vector2( i * world.TileWidth + xOffset , j * world.TileHeight + yOffset );
 
                                 // Only the Weather value 1 is drawn, taking its source from column
                                 // 1 of the tile set; other values draw no fog tile.

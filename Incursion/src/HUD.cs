@@ -73,7 +73,7 @@ namespace Incursion
             Game1.game.Services.AddService(typeof(IHUD), this);
             this.Enabled = status;
             //Set the SpriteBatch
-            myBatch = (SpriteBatch)Game1.spriteBatch;
+            myBatch = Game1.spriteBatch;
         }
 
         /// <summary>
@@ -109,7 +109,7 @@ namespace Incursion
         /// </summary>
         protected override void LoadContent()
         {
-            myBatch = (SpriteBatch)Game1.spriteBatch;
+            myBatch = Game1.spriteBatch;
             base.LoadContent();
         }
 

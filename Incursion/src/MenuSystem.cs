@@ -52,8 +52,8 @@ namespace Incursion
         public override void Initialize()
         {
 
-            spriteBatch = (SpriteBatch)Game1.spriteBatch;
-            content = (ContentManager)Game1.content;
+            spriteBatch = Game1.spriteBatch;
+            content = Game1.content;
 
             //Grab references to the game level services
             input = (IInputHandler)Game.Services.GetService(typeof(IInputHandler));

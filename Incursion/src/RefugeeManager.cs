@@ -89,7 +89,7 @@ namespace Incursion
         public override void Initialize()
         {
             eMan = new ExplosionManager();
-            myBatch = (SpriteBatch)Game1.spriteBatch;
+            myBatch = Game1.spriteBatch;
 
             //Where we store the refugees that currently exist  in the game.
             activeRefugees = new List<Refugee>();
@@ -170,12 +170,12 @@ namespace Incursion
             // and any other map uses row 48.
             switch (levelManager.CurrentLevel.mapID)
             {
-                case 0: refugeeTextureY = (0);
+                case 0: refugeeTextureY = 0;
                     break;
-                case 1: refugeeTextureY = ((24));
+                case 1: refugeeTextureY = 24;
                     break;
                 default:
-                    refugeeTextureY = (48);
+                    refugeeTextureY = 48;
                     break;
             }
         }

@@ -208,14 +208,14 @@ namespace Incursion
                 //Draw MELTAVEL Logo
                 spriteBatch.Draw(meltavelLogo, position, null,
                     new Color(new Vector3(meltavelLogoAlpha, meltavelLogoAlpha, meltavelLogoAlpha)), 0.0f,
-                    new Vector2((float)(meltavelLogo.Width / 2), (float)(meltavelLogo.Height / 2)), 0.75f, SpriteEffects.None, 0.0f);
+                    new Vector2(meltavelLogo.Width / 2, meltavelLogo.Height / 2), 0.75f, SpriteEffects.None, 0.0f);
             }
             else if (melmevikLogoAlpha >= 0)
             {
                 //Draw MELMEVIK/MELTAVEL Logo
                 spriteBatch.Draw(melmevikLogo, position, null,
                     new Color(new Vector3(melmevikLogoAlpha, melmevikLogoAlpha, melmevikLogoAlpha)), 0.0f,
-                    new Vector2((float)(melmevikLogo.Width / 2), (float)(melmevikLogo.Height / 2)), 1f, SpriteEffects.None, 0.0f);
+                    new Vector2(melmevikLogo.Width / 2, melmevikLogo.Height / 2), 1f, SpriteEffects.None, 0.0f);
             }
             else
             {
@@ -230,7 +230,7 @@ namespace Incursion
 
                 //Draw Title
                 spriteBatch.Draw(title, new Vector2(width / 2, titleHeight), null, Color.White,
-                    0.0f, new Vector2((float)(title.Width / 2), (float)(title.Height / 2)), titleScale, SpriteEffects.None, 0.0f);
+                    0.0f, new Vector2(title.Width / 2, title.Height / 2), titleScale, SpriteEffects.None, 0.0f);
             }
 
             spriteBatch.End();
