@@ -178,7 +178,7 @@ namespace Incursion
                 {
                     // Object value 96 marks the squares that clear the fog around them; a house
                     // clears a 5 by 5 block, houseRange 2 each side of its square.
-                    if ( world.MapObjects[ i , j ] == 96 )
+                    if ( world.MapObjects[ i , j ] == ( int ) Enums.Items.HOUSE )
                     {
                        
                         for ( int k = -houseRange; k <= houseRange; k++ )

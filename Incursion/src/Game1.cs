@@ -129,8 +129,8 @@ namespace Incursion
             spriteBatch = new SpriteBatch( base.GraphicsDevice );
             // 1024 by 768 back buffer; these preferences take effect only when ApplyChanges is
             // called.
-            graphicsDeviceManager.PreferredBackBufferWidth = 1024;
-            graphicsDeviceManager.PreferredBackBufferHeight = 768;
+            graphicsDeviceManager.PreferredBackBufferWidth = CoreGame.WindowWidth;
+            graphicsDeviceManager.PreferredBackBufferHeight = CoreGame.WindowHeight;
             graphicsDeviceManager.ApplyChanges();
             StorageDevice = null;
             controllerDisconnected = false;

@@ -277,7 +277,7 @@ namespace Incursion
 			// Spawning needs a tile with collision value 96, a free tile directly above it and
 			// enough score to pay. A house on the top row would index row -1 and throw.
 			if (undergroundClick == false &&
-						world.CollisionMap[selectedTile.X, selectedTile.Y] == 96 &&
+						world.CollisionMap[selectedTile.X, selectedTile.Y] == (int)Enums.Items.HOUSE &&
 							world.AgentMap[selectedTile.X, selectedTile.Y-1] == 0 && hud.Score.number >= GetCost(selectedTile.X, selectedTile.Y))
 			{
 				// this is where the agent would go
@@ -427,7 +427,7 @@ namespace Incursion
 				world.DrawPosition = new Vector2(world.DrawPosition.X, world.DrawPosition.Y - world.ScrollDistance);
 			}
 
-			else if (input.KeyboardState.IsKeyDown(Keys.S) && world.DrawPosition.Y < (world.MapHeight - (world.ViewPortHeight + 1)) * 48)
+			else if (input.KeyboardState.IsKeyDown(Keys.S) && world.DrawPosition.Y < (world.MapHeight - (world.ViewPortHeight + 1)) * world.TileHeight)
 			{
 				world.DrawPosition = new Vector2(world.DrawPosition.X, world.DrawPosition.Y + world.ScrollDistance);
 			}
@@ -437,7 +437,7 @@ namespace Incursion
 				world.DrawPosition = new Vector2(world.DrawPosition.X - world.ScrollDistance, world.DrawPosition.Y);
 			}
 
-			else if (input.KeyboardState.IsKeyDown(Keys.D) && world.DrawPosition.X < (world.MapWidth - (world.ViewPortWidth + 1)) * 48)
+			else if (input.KeyboardState.IsKeyDown(Keys.D) && world.DrawPosition.X < (world.MapWidth - (world.ViewPortWidth + 1)) * world.TileWidth)
 			{
 				world.DrawPosition = new Vector2(world.DrawPosition.X + world.ScrollDistance, world.DrawPosition.Y);
 			}

@@ -246,7 +246,7 @@ namespace Incursion
 
                 case WalkDirection.HORIZONTAL_BELOW_GROUND:  // try to move left or right underground
                     // Underground, any square with a nonzero tunnel value can be walked.
-                    if ( world.GetTunnelMapSquare( targetX , targetY ) == 0 )
+                    if ( world.GetTunnelMapSquare( targetX , targetY ) == ( int ) Enums.TunnelParts.NONE )
                     {
                         walkable = false;
                     }
@@ -256,7 +256,7 @@ namespace Incursion
                     // Coming up needs a tunnel value of exactly 1 and a free surface square, so a
                     // tunnel that is not an entrance cannot be left there.
                     if ( (world.GetCollisionMapSquare( targetX, targetY ) > 6) ||
-                        world.GetTunnelMapSquare( targetX , targetY ) != 1  ) 
+                        world.GetTunnelMapSquare( targetX , targetY ) != ( int ) Enums.TunnelParts.ENTRANCE ) 
                     {
                         walkable = false;
                     }
@@ -265,7 +265,7 @@ namespace Incursion
                 case WalkDirection.DOWN: // try to venture from above ground to underground
                     // Going down needs only a tunnel value of exactly 1; the surface collision is
                     // not checked.
-                    if ( world.GetTunnelMapSquare( targetX , targetY ) != 1  )
+                    if ( world.GetTunnelMapSquare( targetX , targetY ) != ( int ) Enums.TunnelParts.ENTRANCE )
                     {
                         walkable = false;
                     }

@@ -451,8 +451,8 @@ namespace Incursion
                    world.GetMapSquare(targetSquare) != (int) Enums.BuildingType.RESTRICTED &&
                    world.GetMapSquare(targetSquare) != (int) Enums.BuildingType.COPHOUSE &&
                    ((!underground && world.GetTunnelMapSquare(targetSquare) == (int) Enums.TunnelParts.ENTRANCE) || // entering a tunnel from above
-                    (!underground && type == Enums.RefugeeType.Digger && specialActionTriggered && headsUpDisplay.Score.number >= 50) || // starting to dig
-                    (underground && type == Enums.RefugeeType.Digger && headsUpDisplay.Score.number >= 50) || // digging on
+                    (!underground && type == Enums.RefugeeType.Digger && specialActionTriggered && headsUpDisplay.Score.number >= Refugee.TUNNELING_COST) || // starting to dig
+                    (underground && type == Enums.RefugeeType.Digger && headsUpDisplay.Score.number >= Refugee.TUNNELING_COST) || // digging on
                     (underground && world.GetTunnelMapSquare(targetSquare) != (int) Enums.TunnelParts.NONE)); // following a tunnel
         	}
         	
@@ -461,7 +461,7 @@ namespace Incursion
                    world.GetCollisionMapSquare(targetSquare) < (int) Enums.Items.ENEMY_COP &&
                    world.GetAgentMapSquare(targetSquare) != (int) Enums.Items.PERSON &&
                    (!underground ||
-                    (type == Enums.RefugeeType.Digger && specialActionTriggered && headsUpDisplay.Score.number >= 50) ||
+                    (type == Enums.RefugeeType.Digger && specialActionTriggered && headsUpDisplay.Score.number >= Refugee.TUNNELING_COST) ||
                     world.GetTunnelMapSquare(targetSquare) == (int) Enums.TunnelParts.ENTRANCE);
         }
 

@@ -188,11 +188,11 @@ namespace Incursion
                         sourceRectangle.Y = (tileNum / world.TileSetXCount) * world.TileHeight;
                         // Mine tiles (116) are drawn only when a mine sweeper can see them, so the
                         // radar does not reveal hidden mines.
-                        if (tileNum != 116) // and not a mine
+                        if (tileNum != (int)Enums.Items.LAND_MINE) // and not a mine
                         {
                             myBatch.Draw(tileSet, destRectangle, sourceRectangle, Color.White);
                         }
-                        if (tileNum == 116 && refugeeManager.CanAMineSweeperSeeThisMine(width, height)) // this is a mine a mine sweeper can see
+                        if (tileNum == (int)Enums.Items.LAND_MINE && refugeeManager.CanAMineSweeperSeeThisMine(width, height)) // this is a mine a mine sweeper can see
                         {
                             myBatch.Draw(tileSet, destRectangle, sourceRectangle, Color.White);
                         }

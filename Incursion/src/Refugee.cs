@@ -166,7 +166,7 @@ namespace Incursion
             if ( digThisFrame )
             {
                 // If there is no tunnel over this square, build one and charge the player the cost of digging
-                if ( world.GetTunnelMapSquare( GridSquare ) == 0 )
+                if ( world.GetTunnelMapSquare( GridSquare ) == ( int ) Enums.TunnelParts.NONE )
                 {
                     world.ConstructTunnel( GridSquare );
                     headsUpDisplay.Score.number -= TUNNELING_COST;
@@ -257,7 +257,7 @@ namespace Incursion
                     // Any value other than 1 is charged here, while Update charges only for 0; a
                     // square whose tunnel value is above 1 is paid for again when an entrance is
                     // added.
-                    if ( world.GetTunnelMapSquare( GridSquare ) != 1 )
+                    if ( world.GetTunnelMapSquare( GridSquare ) != ( int ) Enums.TunnelParts.ENTRANCE )
                     {
                         headsUpDisplay.Score.number -= TUNNELING_COST;
                     }
@@ -274,7 +274,7 @@ namespace Incursion
                 // above ground and false below.
                 if ( MoveIsLegal( GridSquare , true ) )
                 {
-                    if ( world.GetTunnelMapSquare( GridSquare ) != 1 )
+                    if ( world.GetTunnelMapSquare( GridSquare ) != ( int ) Enums.TunnelParts.ENTRANCE )
                     {
                         headsUpDisplay.Score.number -= TUNNELING_COST;
                     }

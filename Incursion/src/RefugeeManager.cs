@@ -204,7 +204,7 @@ namespace Incursion
             // A refugee standing on a square with object 116 triggers it. The square becomes 117,
             // its sighting value becomes 30, its agent entry is cleared, and an explosion is
             // spawned there.
-            if (world.GetObjectMapSquare(refugee.GridSquare) == 116)
+            if (world.GetObjectMapSquare(refugee.GridSquare) == (int)Enums.Items.LAND_MINE)
             {
                 //Set the sighting map at these coordinates = to 30.
                 world.MapObjects[refugee.CurrentGridX, refugee.CurrentGridY] = 117;

@@ -167,13 +167,11 @@ namespace Incursion
 
         public int TileSetXCount
         {
-            // Returns the same width as the tileSetXCount constant used in Draw. The two must be
-            // changed together.
-            get { return 12; }
+            get { return tileSetXCount; }
         }
         public int TileSetYCount
         {
-            get { return 12; }
+            get { return tileSetYCount; }
         }
         public int ViewPortX
         {
@@ -361,14 +359,14 @@ namespace Incursion
 
                             //find the id of the tile in the 12 x 12 tilesheet
                             //X and Y are the coordinates of the tile in the spritesheet.
-                            Rectangle tileRec = new Rectangle((tileNdx % 12) * tileWidth, (tileNdx / tileSetXCount) * tileHeight, tileWidth, tileHeight);
+                            Rectangle tileRec = new Rectangle((tileNdx % tileSetXCount) * tileWidth, (tileNdx / tileSetXCount) * tileHeight, tileWidth, tileHeight);
                             Vector2 drawLoc = new Vector2(x * tileWidth + xOffSet, y * tileHeight + yOffSet);
                             myBatch.Draw(tileSet, drawLoc, tileRec, Color.White);
 
                             //** Draw the Overlay or *Transition layer. (grass to ice transition, lava to land transition, etc..) **
 
                             tileNdx = mapTransition[xTileStart + x, yTileStart + y];
-                            tileRec = new Rectangle((tileNdx % 12) * tileWidth, (tileNdx / tileSetXCount) * tileHeight, tileWidth, tileHeight);
+                            tileRec = new Rectangle((tileNdx % tileSetXCount) * tileWidth, (tileNdx / tileSetXCount) * tileHeight, tileWidth, tileHeight);
                             drawLoc = new Vector2(x * tileWidth + xOffSet, y * tileHeight + yOffSet);
                             myBatch.Draw(tileSet, drawLoc, tileRec, Color.White);
 
@@ -377,7 +375,7 @@ namespace Incursion
 
                             //** Put the map objects like mines and gold on the map too: **
                             tileNdx = mapObjects[xTileStart + x, yTileStart + y];
-                            tileRec = new Rectangle((tileNdx % 12) * tileWidth, (tileNdx / tileSetXCount) * tileHeight, tileWidth, tileHeight);
+                            tileRec = new Rectangle((tileNdx % tileSetXCount) * tileWidth, (tileNdx / tileSetXCount) * tileHeight, tileWidth, tileHeight);
                             drawLoc = new Vector2(x * tileWidth + xOffSet, y * tileHeight + yOffSet);
 
                             // Object indices 11 and below are not drawn.
@@ -385,11 +383,11 @@ namespace Incursion
                             {
                                 // Index 116 is a mine. It is drawn only when a refugee can see it;
                                 // every other object is always drawn.
-                                if (tileNdx != 116)
+                                if (tileNdx != (int)Enums.Items.LAND_MINE)
                                 {
                                     myBatch.Draw(tileSet, drawLoc, tileRec, Color.White);
                                 }
-                                if (tileNdx == 116)
+                                if (tileNdx == (int)Enums.Items.LAND_MINE)
                                 {
                                     //see if the mine should be visible or not..
                                     if (refugeeMan.CanAMineSweeperSeeThisMine(xTileStart + x, yTileStart + y))
@@ -633,7 +631,7 @@ namespace Incursion
                     {
                         collisionMap[i, j] = map[i, j];
                     }
-                    if (mapObjects[i, j] > 6 && mapObjects[i, j] != 116)
+                    if (mapObjects[i, j] > 6 && mapObjects[i, j] != (int)Enums.Items.LAND_MINE)
                     {
                         collisionMap[i, j] = mapObjects[i, j];
                     }
@@ -665,7 +663,7 @@ namespace Incursion
                 for(int j = 0; j < mapHeight; j++)
                 {
                     houseMap[i, j] = 0;
-                    if(mapObjects[i, j] == 96)
+                    if(mapObjects[i, j] == (int)Enums.Items.HOUSE)
                     {
                         if(itemCounter <= 2)
                         {
@@ -772,7 +770,7 @@ namespace Incursion
                 if (mapObjects[xPos, yPos] == 0 && xPos != 5 && yPos != 4)
                 {
                     //have to fudge for the base
-                    mapObjects[xPos, yPos] = 116;
+                    mapObjects[xPos, yPos] = (int)Enums.Items.LAND_MINE;
                     placementCounter++;
                 }
             }
