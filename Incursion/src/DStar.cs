@@ -448,18 +448,18 @@ namespace Incursion
          {
             return -1;
          }
-         int lowestKeyIndex = openList[0].key;
+         int lowestKey = openList[0].key;
 
          // Search through entire open list 
          foreach (Square s in openList)
          {
-            if (s.key < lowestKeyIndex)
+            if (s.key < lowestKey)
             {
-               lowestKeyIndex = s.key;
+               lowestKey = s.key;
             }
          }
 
-         return lowestKeyIndex;
+         return lowestKey;
       }
 
       /// <summary>

@@ -156,7 +156,7 @@ namespace Incursion
                             UpdateMainMenu(gameTime);
                             break;
                         case GameSelection.DIFFICULTY:
-                            UpdateLoadMenu(gameTime);
+                            UpdateDifficultyMenu(gameTime);
                             break;
                     }  
                     break;
@@ -255,7 +255,7 @@ namespace Incursion
             levelManager.CurrentLevel.difficultySetting = Enums.DifficultySetting.Easy;
         }
 
-        private void UpdateLoadMenu(GameTime gameTime)
+        private void UpdateDifficultyMenu(GameTime gameTime)
         {
             ProcessMenuNavigation();
 

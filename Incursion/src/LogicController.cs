@@ -361,10 +361,7 @@ namespace Incursion
 				return false;
 		}
 
-		/// <summary>
-		/// Returns true when the tile is empty, which is the opposite of what the name says.
-		/// </summary>
-		protected bool IsTileOccupied(int x, int y)
+		protected bool IsTileFree(int x, int y)
 		{
 			if (world.AgentMap[x, y] == 0)
 				return true;

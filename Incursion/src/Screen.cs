@@ -154,10 +154,10 @@ namespace Incursion
 
             if(input.GamePadStates[StaticGlobals.controllerIndex].IsConnected)
             {
-                GamePadThumbSticks leftStick = input.GamePadStates[StaticGlobals.controllerIndex].ThumbSticks;
+                GamePadThumbSticks thumbSticks = input.GamePadStates[StaticGlobals.controllerIndex].ThumbSticks;
 
                 // Negative Y means the stick is pushed down, so it maps to "down".
-                if (leftStick.Left.Y < 0)
+                if (thumbSticks.Left.Y < 0)
                 {
                     upThisFrame = false;
                     downThisFrame = true;

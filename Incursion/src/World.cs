@@ -503,7 +503,7 @@ namespace Incursion
 
             foreach (Icon icon in icons)
             {   //not a very nice way to render a list ... but we gotta get on target here
-                myBatch.Draw(icon.picture, new Rectangle((int)icon.position.X - (int)DrawPosition.X + tunnelTileSetXCount, (int)icon.position.Y - (int)DrawPosition.Y - 20, iconWidth, iconHeight), Color.White);
+                myBatch.Draw(icon.picture, new Rectangle((int)icon.position.X - (int)DrawPosition.X + 10, (int)icon.position.Y - (int)DrawPosition.Y - 20, iconWidth, iconHeight), Color.White);
                 
                 Vector2 textLocation = new Vector2((int)icon.position.X - (int)DrawPosition.X + 5, (int)icon.position.Y - (int)DrawPosition.Y + 40);
                 int price = GetPrice(location);
