@@ -144,8 +144,7 @@ namespace Incursion
             //if there's messages left, and we've paused enough, move the next message.
             if (messages.Count > 0 && ((frameCount % 40) == 0))
             {
-                Text tempText = messages.Dequeue();
-                activeMessages.Add(tempText);   
+                activeMessages.Add(messages.Dequeue());
             }
         }
 
