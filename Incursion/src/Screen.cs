@@ -120,17 +120,17 @@ namespace Incursion
             saveBlockTexture = content.Load<Texture2D>("Textures/Menu/saveBlock");
 
             // Initialize our dimensions and scales
-            menuMapScale.X = (Game1.device.Viewport.Width * .95f) / baseWorld.Width;
+            menuMapScale.X = (Game1.device.Viewport.Width * Game1.TITLE_SAFE_AREA) / baseWorld.Width;
             menuMapScale.Y = menuMapScale.X;
 
             // This is the title's centre Y: half the title height plus a 5% margin of viewport
             // height. On a 720-high screen with a 200-high title that is 100 + 36 = 136.
-            titleHeightAtTop = title.Height / 2 + ((1 - .95f) * Game1.device.Viewport.Height);
+            titleHeightAtTop = title.Height / 2 + ((1 - Game1.TITLE_SAFE_AREA) * Game1.device.Viewport.Height);
             titleHeight = titleHeightAtTop;
 
             // Half of the leftover 5% of width goes on the left, so the scaled map is centred
             // horizontally (1280 gives 32).
-            menuMapOrigin.X = (Game1.device.Viewport.Width * (1 - .95f)) / 2;
+            menuMapOrigin.X = (Game1.device.Viewport.Width * (1 - Game1.TITLE_SAFE_AREA)) / 2;
             // Depends on titleMapGap, which Initialize sets before LoadContent runs, so it places
             // the map just below the title.
             menuMapOrigin.Y = titleHeightAtTop + title.Height / 2 + titleMapGap; 

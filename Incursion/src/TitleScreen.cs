@@ -89,13 +89,13 @@ namespace Incursion
 
             // Sizes the map to 95% of the viewport width and keeps its aspect ratio by using the
             // same factor for Y.
-            menuMapScale.X = (Game1.device.Viewport.Width * 0.95f) / baseWorld.Width;
+            menuMapScale.X = (Game1.device.Viewport.Width * Game1.TITLE_SAFE_AREA) / baseWorld.Width;
             menuMapScale.Y = menuMapScale.X;
 
             // Puts the title centre half its height below a 5% top margin, so its top edge sits on
             // that margin; on a 720-pixel viewport the margin is 36 pixels.
-            titleHeightAtTop = ((title.Height / 2) + ((1 - 0.95f) * Game1.device.Viewport.Height));
-            menuMapOrigin.X = (Game1.device.Viewport.Width * (1 - 0.95f)) / 2;
+            titleHeightAtTop = ((title.Height / 2) + ((1 - Game1.TITLE_SAFE_AREA) * Game1.device.Viewport.Height));
+            menuMapOrigin.X = (Game1.device.Viewport.Width * (1 - Game1.TITLE_SAFE_AREA)) / 2;
             // The map origin sits just under the risen title, titleMapGap pixels below its bottom
             // edge.
             menuMapOrigin.Y = titleHeightAtTop + (title.Height / 2) + titleMapGap;
