@@ -55,7 +55,7 @@ namespace Incursion
         /// Defaults to no vertical retrace sync and a variable time step, so the measured rates are
         /// not held to the display refresh.
         /// </summary>
-        public FrameRate(CoreGame game) : this(game, false, false)
+        public FrameRate(CoreGame game) : this(game, VERTICAL_RETRACE_NOT_SYNCED, TIME_STEP_NOT_FIXED)
         {
         }
 

@@ -114,7 +114,7 @@ namespace Incursion {
             if (quoteFade > 3) {
                 // At -1/1000 per millisecond the fade falls from 3 to below -0.1 in about 3.1
                 // seconds, about 9 seconds in all.
-                quoteFadeRate = -1f / QUOTE_FADE_IN_TIME;
+                quoteFadeRate = -1f / QUOTE_FADE_OUT_TIME;
             }
 
             // Waiting until slightly below zero makes sure the text has fully faded to black
